@@ -1,5 +1,13 @@
 using System.Collections.Generic;
 using System.Drawing;
+using BarcodeFormat = ZXing.BarcodeFormat;
+using BarcodeResult = ZXing.Result;
+using BarcodeSource = ZXing.BinaryBitmap;
+using BitMatrix = ZXing.Common.BitMatrix;
+using BuildHint = ZXing.DecodeHintType;
+using ConfigurationSettings = System.Configuration.ConfigurationSettings;
+using EncodeHint = ZXing.EncodeHintType;
+using RenderOptions = ZXing.Common.EncodingOptions;
 
 internal interface IBarcodeBuilder
 {
