@@ -200,7 +200,8 @@ namespace EvreVik.Barcode.Generator.Trial
                 barcodeOption.Height = this.barcodeHeight;
             }
 
-            barcodeOption.setIncludeLabel(!this.displayText);
+            barcodeOption.setIncludeLabel(this.displayText);
+            barcodeOption.setErrorCorrection(this.getErrorCorrection(this.qrCodeEcl));
         }
         
         /// <summary>
