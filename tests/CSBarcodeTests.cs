@@ -36,9 +36,16 @@ public class CSBarcodeTests
         return Decode(barcode.CreateBarcode, format);
     }
 
-    private static string DarkRow(Bitmap bitmap, int y)
+    internal static string DarkRow(Bitmap bitmap, int y)
     {
         return new string(Enumerable.Range(0, bitmap.Width).Select(x => bitmap.GetPixel(x, y).GetBrightness() < 0.5f ? '1' : '0').ToArray());
+    }
+
+    // Without text the bars reach the bottom, so each of the last rows repeats the middle row.
+    internal static bool HasTextUnderBars(Bitmap bitmap)
+    {
+        string l_bars = DarkRow(bitmap, bitmap.Height / 2);
+        return Enumerable.Range(bitmap.Height - 20, 20).Select(y => DarkRow(bitmap, y)).Any(row => row.Contains('1') && row != l_bars);
     }
 
     [Theory]
@@ -107,9 +114,7 @@ public class CSBarcodeTests
 
         using (Bitmap l_bitmap = l_barcode.CreateBarcode())
         {
-            string l_bars = DarkRow(l_bitmap, 75);
-            bool l_text = Enumerable.Range(130, 20).Select(y => DarkRow(l_bitmap, y)).Any(row => row.Contains('1') && row != l_bars);
-            Assert.Equal(displayText, l_text);
+            Assert.Equal(displayText, HasTextUnderBars(l_bitmap));
         }
     }
 
