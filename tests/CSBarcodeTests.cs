@@ -48,6 +48,18 @@ public class CSBarcodeTests
         return Enumerable.Range(bitmap.Height - 20, 20).Select(y => DarkRow(bitmap, y)).Any(row => row.Contains('1') && row != l_bars);
     }
 
+    internal static bool IsWide(Result result)
+    {
+        float l_width = result.ResultPoints.Max(p => p.X) - result.ResultPoints.Min(p => p.X);
+        float l_height = result.ResultPoints.Max(p => p.Y) - result.ResultPoints.Min(p => p.Y);
+        return l_width > 1.5f * l_height;
+    }
+
+    internal static AztecResultMetadata AztecMetadata(Result result)
+    {
+        return (AztecResultMetadata)result.ResultMetadata[ResultMetadataType.AZTEC_EXTRA_METADATA];
+    }
+
     [Theory]
     [InlineData(CSBarcodeType.QRCode, "www.barvendor.example", BarcodeFormat.QR_CODE)]
     [InlineData(CSBarcodeType.DataMatrix, "DATAMATRIX 42", BarcodeFormat.DATA_MATRIX)]
@@ -125,11 +137,7 @@ public class CSBarcodeTests
     {
         CSBarcode l_barcode = new CSBarcode { BarcodeType = CSBarcodeType.DataMatrix, DataMatrixSymbolShape = shape, BarcodeData = "RECT", BarcodeWidth = 300, BarcodeHeight = 300 };
 
-        Result l_result = Decode(l_barcode, BarcodeFormat.DATA_MATRIX);
-
-        float l_width = l_result.ResultPoints.Max(p => p.X) - l_result.ResultPoints.Min(p => p.X);
-        float l_height = l_result.ResultPoints.Max(p => p.Y) - l_result.ResultPoints.Min(p => p.Y);
-        Assert.Equal(wide, l_width > 1.5f * l_height);
+        Assert.Equal(wide, IsWide(Decode(l_barcode, BarcodeFormat.DATA_MATRIX)));
     }
 
     [Theory]
@@ -156,7 +164,7 @@ public class CSBarcodeTests
     {
         CSBarcode l_barcode = new CSBarcode { BarcodeType = CSBarcodeType.Aztec, AztecCodeLayer = layer, BarcodeData = "AZTEC", BarcodeWidth = 300, BarcodeHeight = 300 };
 
-        AztecResultMetadata l_metadata = (AztecResultMetadata)Decode(l_barcode, BarcodeFormat.AZTEC).ResultMetadata[ResultMetadataType.AZTEC_EXTRA_METADATA];
+        AztecResultMetadata l_metadata = AztecMetadata(Decode(l_barcode, BarcodeFormat.AZTEC));
 
         Assert.Equal(compact, l_metadata.Compact);
         Assert.Equal(layers, l_metadata.Layers);
@@ -168,9 +176,9 @@ public class CSBarcodeTests
         CSBarcode l_barcode = new CSBarcode { BarcodeType = CSBarcodeType.Aztec, BarcodeData = "AZTEC ERROR CORRECTION OF A LONGER TEXT THAT NEEDS MORE LAYERS", BarcodeWidth = 300, BarcodeHeight = 300 };
 
         l_barcode.AztecCodeErrorCorrection = 10;
-        int l_low = ((AztecResultMetadata)Decode(l_barcode, BarcodeFormat.AZTEC).ResultMetadata[ResultMetadataType.AZTEC_EXTRA_METADATA]).Layers;
+        int l_low = AztecMetadata(Decode(l_barcode, BarcodeFormat.AZTEC)).Layers;
         l_barcode.AztecCodeErrorCorrection = 80;
-        int l_high = ((AztecResultMetadata)Decode(l_barcode, BarcodeFormat.AZTEC).ResultMetadata[ResultMetadataType.AZTEC_EXTRA_METADATA]).Layers;
+        int l_high = AztecMetadata(Decode(l_barcode, BarcodeFormat.AZTEC)).Layers;
 
         Assert.True(l_high > l_low);
     }

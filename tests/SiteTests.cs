@@ -118,8 +118,8 @@ public class SiteTests : IClassFixture<SiteFixture>
 
         Assert.Equal("case", l_qrCode.Text);
         Assert.Equal("H", l_qrCode.ResultMetadata[ResultMetadataType.ERROR_CORRECTION_LEVEL]);
-        Assert.True(l_dataMatrix.ResultPoints.Max(p => p.X) - l_dataMatrix.ResultPoints.Min(p => p.X) > 1.5f * (l_dataMatrix.ResultPoints.Max(p => p.Y) - l_dataMatrix.ResultPoints.Min(p => p.Y)));
-        AztecResultMetadata l_layers = (AztecResultMetadata)l_aztec.ResultMetadata[ResultMetadataType.AZTEC_EXTRA_METADATA];
+        Assert.True(CSBarcodeTests.IsWide(l_dataMatrix));
+        AztecResultMetadata l_layers = CSBarcodeTests.AztecMetadata(l_aztec);
         Assert.True(l_layers.Compact);
         Assert.Equal(3, l_layers.Layers);
     }
