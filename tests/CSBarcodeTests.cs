@@ -187,7 +187,7 @@ public class CSBarcodeTests
     public void CreateBarcode_WritesFileStreamAndBytes()
     {
         CSBarcode l_barcode = new CSBarcode();
-        string l_file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+        string l_file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".jpg");
 
         l_barcode.CreateBarcode(l_file);
         byte[] l_bytes = l_barcode.CreateBarcodeInBytes();
@@ -195,21 +195,25 @@ public class CSBarcodeTests
         MemoryStream l_stream = new MemoryStream();
         l_barcode.CreateBarcode(l_stream);
 
-        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(l_file).Take(4));
+        Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(l_file).Take(2));
         Assert.Equal(new byte[] { 0xFF, 0xD8 }, l_bytes.Take(2));
         Assert.Equal(new[] { (byte)'B', (byte)'M' }, l_stream.ToArray().Take(2));
         File.Delete(l_file);
     }
 
     [Fact]
-    public void RefusedData_GivesNullAndNoWrites()
+    public void RefusedDataOrPath_IsReportedToCaller()
     {
         CSBarcode l_barcode = new CSBarcode { BarcodeType = CSBarcodeType.EAN13, BarcodeData = "ABCDEFGHIJKL" };
         string l_file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
 
         Assert.Null(l_barcode.CreateBarcode());
-        l_barcode.CreateBarcode(l_file);
+        Assert.ThrowsAny<Exception>(() => l_barcode.CreateBarcode(l_file));
         Assert.False(File.Exists(l_file));
-        Assert.Empty(l_barcode.CreateBarcodeInBytes());
+        Assert.ThrowsAny<Exception>(() => l_barcode.CreateBarcode(new MemoryStream()));
+        Assert.Null(l_barcode.CreateBarcodeInBytes());
+
+        l_barcode.BarcodeData = "1234567890128";
+        Assert.ThrowsAny<Exception>(() => l_barcode.CreateBarcode(Path.Combine(l_file, "missing.png")));
     }
 }

@@ -108,13 +108,15 @@ namespace EvreVik.Barcode.Generator.Trial
             try
             {
                 //create Barcode image
-                Bitmap l_barcodeImage = this.CreateBarcode();
-                //save image to a file
-                l_barcodeImage.Save(filename);
+                using (Bitmap l_barcodeImage = this.CreateBarcode())
+                {
+                    //save image to a file
+                    l_barcodeImage.Save(filename, this.pictureFormat);
+                }
             }
             catch (System.Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -127,12 +129,15 @@ namespace EvreVik.Barcode.Generator.Trial
             try
             {
                 //create barcode image
-                Bitmap l_barcodeImage = this.CreateBarcode();
-                //save image to stream
-                l_barcodeImage.Save(stream, this.pictureFormat);
+                using (Bitmap l_barcodeImage = this.CreateBarcode())
+                {
+                    //save image to stream
+                    l_barcodeImage.Save(stream, this.pictureFormat);
+                }
             }
             catch (System.Exception ex)
             {
+                throw;
             }
         }
 
