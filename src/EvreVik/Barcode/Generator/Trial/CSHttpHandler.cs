@@ -58,20 +58,23 @@ namespace EvreVik.Barcode.Generator.Trial
                 this.prepareBarcode();
 
                 //create Barcode
-                Bitmap l_barcodeImage = this.barcode.CreateBarcode();
-                //output barcode image
-                context.Response.Clear();
-                context.Response.ContentType = "image/png";
-                using (System.IO.MemoryStream l_ms = new System.IO.MemoryStream())
+                using (Bitmap l_barcodeImage = this.barcode.CreateBarcode())
                 {
-                    l_barcodeImage.Save(l_ms, ImageFormat.Png);
-                    context.Response.OutputStream.Write(l_ms.GetBuffer(), 0, (int)l_ms.Length);
+                    //output barcode image
+                    context.Response.Clear();
+                    context.Response.ContentType = "image/png";
+                    using (System.IO.MemoryStream l_ms = new System.IO.MemoryStream())
+                    {
+                        l_barcodeImage.Save(l_ms, ImageFormat.Png);
+                        context.Response.OutputStream.Write(l_ms.GetBuffer(), 0, (int)l_ms.Length);
+                    }
                 }
-                l_barcodeImage.Dispose();
                 context.Response.Flush();
             }
             catch
-            { }
+            {
+                throw;
+            }
         }
         private void readQueryString(HttpRequest request)
         {
@@ -342,7 +345,8 @@ namespace EvreVik.Barcode.Generator.Trial
             {
                 try
                 {
-                    return System.Drawing.Color.FromName(value);
+                    System.Drawing.Color l_color = System.Drawing.Color.FromName(value);
+                    return l_color.IsKnownColor ? l_color : defaultColor;
                 }
                 catch
                 {
