@@ -1,25 +1,20 @@
 using System.Collections.Generic;
+using System.Configuration;
 using System.Drawing;
-using BarcodeFormat = ZXing.BarcodeFormat;
-using BarcodeResult = ZXing.Result;
-using BarcodeSource = ZXing.BinaryBitmap;
-using BitMatrix = ZXing.Common.BitMatrix;
-using BuildHint = ZXing.DecodeHintType;
-using ConfigurationSettings = System.Configuration.ConfigurationSettings;
-using EncodeHint = ZXing.EncodeHintType;
-using RenderOptions = ZXing.Common.EncodingOptions;
+using ZXing;
+using ZXing.Common;
 
 internal interface IBarcodeBuilder
 {
-    BarcodeResult Build(BarcodeSource source);
-    BarcodeResult Build(BarcodeSource source, IDictionary<BuildHint, object> hints);
+    Result Build(BinaryBitmap source);
+    Result Build(BinaryBitmap source, IDictionary<DecodeHintType, object> hints);
     void Reset();
 }
 
 internal interface IMatrixEncoder
 {
     BitMatrix Encode(string content, BarcodeFormat format, int width, int height);
-    BitMatrix Encode(string content, BarcodeFormat format, int width, int height, IDictionary<EncodeHint, object> hints);
+    BitMatrix Encode(string content, BarcodeFormat format, int width, int height, IDictionary<EncodeHintType, object> hints);
 }
 
 /// <summary>
@@ -29,7 +24,7 @@ internal interface IMatrixEncoder
 internal interface IRenderer<out TOutput>
 {
     TOutput Render(BitMatrix matrix, BarcodeFormat format, string content);
-    TOutput Render(BitMatrix matrix, BarcodeFormat format, string content, RenderOptions options);
+    TOutput Render(BitMatrix matrix, BarcodeFormat format, string content, EncodingOptions options);
 }
 
 /// <summary>
@@ -58,6 +53,6 @@ internal interface IConfigurable
 
 internal interface IBarcodeSetBuilder
 {
-    BarcodeResult[] BuildAll(BarcodeSource source);
-    BarcodeResult[] BuildAll(BarcodeSource source, IDictionary<BuildHint, object> hints);
+    Result[] BuildAll(BinaryBitmap source);
+    Result[] BuildAll(BinaryBitmap source, IDictionary<DecodeHintType, object> hints);
 }
