@@ -93,7 +93,7 @@ namespace EvreVik.Barcode.Generator.Trial
 
                 return l_bitmapBarcode;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 return null;
             }
@@ -105,18 +105,11 @@ namespace EvreVik.Barcode.Generator.Trial
         /// <param name="filename">File name</param>
         public void CreateBarcode(string filename)
         {
-            try
+            //create Barcode image
+            using (Bitmap l_barcodeImage = this.CreateBarcode())
             {
-                //create Barcode image
-                using (Bitmap l_barcodeImage = this.CreateBarcode())
-                {
-                    //save image to a file
-                    l_barcodeImage.Save(filename, this.pictureFormat);
-                }
-            }
-            catch (System.Exception ex)
-            {
-                throw;
+                //save image to a file
+                l_barcodeImage.Save(filename, this.pictureFormat);
             }
         }
 
@@ -126,18 +119,11 @@ namespace EvreVik.Barcode.Generator.Trial
         /// <param name="stream">stream pointer</param>
         public void CreateBarcode(System.IO.Stream stream)
         {
-            try
+            //create barcode image
+            using (Bitmap l_barcodeImage = this.CreateBarcode())
             {
-                //create barcode image
-                using (Bitmap l_barcodeImage = this.CreateBarcode())
-                {
-                    //save image to stream
-                    l_barcodeImage.Save(stream, this.pictureFormat);
-                }
-            }
-            catch (System.Exception ex)
-            {
-                throw;
+                //save image to stream
+                l_barcodeImage.Save(stream, this.pictureFormat);
             }
         }
 
@@ -153,7 +139,7 @@ namespace EvreVik.Barcode.Generator.Trial
                 this.CreateBarcode(l_ms);
                 return l_ms.ToArray();
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 return null;
             }
@@ -162,7 +148,7 @@ namespace EvreVik.Barcode.Generator.Trial
         private void prepareBarcodeOption()
         {
             // Set Barcode Type
-            if (this.barcodeType == default(CSBarcodeType)) 
+            if (this.barcodeType == CSBarcodeType.QRCode)
             {
                 barcodeOption = new EvreVik.Barcode.LinearBarcode();
                 if (this.useUTF8)
@@ -198,7 +184,7 @@ namespace EvreVik.Barcode.Generator.Trial
                 barcodeOption.Width = this.barcodeWidth;
                 barcodeOption.Height = this.barcodeHeight;
             }
-            else //if it is a kind of QR Code
+            else //Code 39, Code 128, EAN-8, EAN-13 and UPC-A
             {
                 barcodeOption= new EvreVik.Barcode.BarcodeOption();
                 barcodeOption.Width = this.barcodeWidth;
