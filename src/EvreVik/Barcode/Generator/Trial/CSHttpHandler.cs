@@ -49,32 +49,25 @@ namespace EvreVik.Barcode.Generator.Trial
         /// <param name="context">HttpContext Object</param>
         public void ProcessRequest(HttpContext context)
         {
-            try
+            //read parameter from query string
+            this.readQueryString(context.Request);
+
+            //prepare Barcode create option
+            this.prepareBarcode();
+
+            //create Barcode
+            using (Bitmap l_barcodeImage = this.barcode.CreateBarcode())
             {
-                //read parameter from query string
-                this.readQueryString(context.Request);
-
-                //prepare Barcode create option
-                this.prepareBarcode();
-
-                //create Barcode
-                using (Bitmap l_barcodeImage = this.barcode.CreateBarcode())
+                //output barcode image
+                context.Response.Clear();
+                context.Response.ContentType = "image/png";
+                using (System.IO.MemoryStream l_ms = new System.IO.MemoryStream())
                 {
-                    //output barcode image
-                    context.Response.Clear();
-                    context.Response.ContentType = "image/png";
-                    using (System.IO.MemoryStream l_ms = new System.IO.MemoryStream())
-                    {
-                        l_barcodeImage.Save(l_ms, ImageFormat.Png);
-                        context.Response.OutputStream.Write(l_ms.GetBuffer(), 0, (int)l_ms.Length);
-                    }
+                    l_barcodeImage.Save(l_ms, ImageFormat.Png);
+                    context.Response.OutputStream.Write(l_ms.GetBuffer(), 0, (int)l_ms.Length);
                 }
-                context.Response.Flush();
             }
-            catch
-            {
-                throw;
-            }
+            context.Response.Flush();
         }
         private void readQueryString(HttpRequest request)
         {
@@ -109,10 +102,10 @@ namespace EvreVik.Barcode.Generator.Trial
             }
 
             //Read Query String Parameter to indicate whether to use UTF-8
-            string l_barcodeShowUTF8 = request.QueryString["UseUTF8"];
-            if (!string.IsNullOrEmpty(l_barcodeShowUTF8))
+            string l_barcodeUseUTF8 = request.QueryString["UseUTF8"];
+            if (!string.IsNullOrEmpty(l_barcodeUseUTF8))
             {
-                this.useUTF8 = this.parseBool(l_barcodeShowUTF8);
+                this.useUTF8 = this.parseBool(l_barcodeUseUTF8);
             }
 
             //Read Query String Parameter to indicate whether to show 1D barcode text
@@ -133,7 +126,7 @@ namespace EvreVik.Barcode.Generator.Trial
             string l_barQRCodeEC = request.QueryString["QRCodeECL"];
             if (!string.IsNullOrEmpty(l_barQRCodeEC))
             {
-                this.QRCodeErrorCorrectionLevel = this.parseECLMode(l_barQRCodeEC);
+                this.qrCodeEcl = this.parseECLMode(l_barQRCodeEC);
             }
 
             //Read Query String Parameter to get DataMatrix Symbol Shape
@@ -184,7 +177,7 @@ namespace EvreVik.Barcode.Generator.Trial
             this.barcode.DataMatrixSymbolShape = this.dataMatrixShape;
             this.barcode.BarcodeHeight = this.barcodeHeight;
             this.barcode.PDF417Truncated = this.pdf417Compact;
-            this.barcode.QRCodeErrorCorrectionLevel = this.QRCodeErrorCorrectionLevel;
+            this.barcode.QRCodeErrorCorrectionLevel = this.qrCodeEcl;
             this.barcode.DisplayText = this.displayText;
             this.barcode.UseUTF8 = this.useUTF8;
             this.barcode.BarcodeWidth = this.barcodeWidth;
@@ -515,7 +508,7 @@ namespace EvreVik.Barcode.Generator.Trial
         private bool useUTF8;
         private CSBarcodeType barcodeType;
         private bool pdf417Compact;
-        private ECLMode QRCodeErrorCorrectionLevel;
+        private ECLMode qrCodeEcl;
         private ShapeMode dataMatrixShape;
         private string barcodeData;
         private System.Drawing.Color barColor;
