@@ -44,10 +44,10 @@ namespace EvreVik.Barcode.Generator.Trial.WebForm
 			string l_handlerPath="CSWebHandler.ashx";
 			
             //just use the handler set the src attribute
-            writer.AddAttribute(HtmlTextWriterAttribute.Src, l_handlerPath + "?" + this.enPageParameter(), false);
+            writer.AddAttribute(HtmlTextWriterAttribute.Src, l_handlerPath + "?" + this.buildQueryString(), false);
         }
 
-        private string enPageParameter()
+        private string buildQueryString()
         {
             System.Text.StringBuilder l_strBuilder = new StringBuilder();
             l_strBuilder.Append("BarType=" + this.BarcodeType.ToString());
